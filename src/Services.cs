@@ -174,7 +174,6 @@ namespace WARPHook
 
                     parent.Add(Element);
                 }
-                this.document.Add(parent);
                 return document.ToString();
             }
         }
