@@ -1,0 +1,98 @@
+using System.Diagnostics;
+using Xunit;
+
+// The hook reads the entry program's config under Mono, so each job runs through the example host as a mono process.
+public class JobTests
+{
+    static readonly string Root = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../.."));
+    static readonly string HostDir = Path.Combine(Root, "examples/Host/bin/Debug/net48");
+
+    static Process Mono(string exe, params string[] args)
+    {
+        var start = new ProcessStartInfo("mono") { RedirectStandardOutput = true, WorkingDirectory = HostDir };
+        start.ArgumentList.Add(exe);
+        foreach (var arg in args) start.ArgumentList.Add(arg);
+        start.Environment["MONO_IOMAP"] = "all";
+        start.Environment.Remove("DISPLAY");
+        return Process.Start(start)!;
+    }
+
+    static string[] Host(params string[] args)
+    {
+        using var host = Mono(Path.Combine(HostDir, "Host.exe"), args);
+        string output = host.StandardOutput.ReadToEnd();
+        Assert.True(host.WaitForExit(60000));
+        return output.Split('\n', StringSplitOptions.RemoveEmptyEntries);
+    }
+
+    // Starts the data service's replacement on a file of three users (one inactive) and two vendor codes.
+    static Process DataService()
+    {
+        string data = Path.GetTempFileName();
+        File.WriteAllText(data, """
+            <Data>
+              <User Login="ann" Password="a1" Active="true"/>
+              <User Login="bob" Password="b2" Active="true"/>
+              <User Login="cid" Password="c3" Active="false"/>
+              <VendorCode ProductID="10" Description="Widget" Code="W-1"/>
+              <VendorCode ProductID="20" Description="Gadget" Code="G-2"/>
+            </Data>
+            """);
+        var service = Mono(Path.Combine(Root, "stubs/ThinDataService/bin/Debug/net48/ThinDataService.exe"),
+            "net.tcp://localhost:8523/ThinDataService", data);
+        Assert.StartsWith("ThinDataService listening", service.StandardOutput.ReadLine());
+        return service;
+    }
+
+    [Fact]
+    public void GetVendorInfo_PrintsVendorXml()
+    {
+        Assert.Equal(new[] { "<Vendor><Graphic>WARP</Graphic></Vendor>" }, Host("GetVendorInfo", ""));
+    }
+
+    [Fact]
+    public void GetVendorID_PrintsTrimmedLicenseText()
+    {
+        string license = Path.Combine(HostDir, "license.xlf");
+        File.WriteAllText(license, "  IMS-4711\r\n");
+        try { Assert.Equal(new[] { "IMS-4711" }, Host("GetVendorID")); }
+        finally { File.Delete(license); }
+    }
+
+    [Fact]
+    public void SetDataPath_CreatesFolderAndSavesSetting()
+    {
+        string folder = Path.Combine(HostDir, "TS Cache");
+        if (Directory.Exists(folder)) Directory.Delete(folder, true);
+        Assert.Equal(new[] { "True" }, Host("SetDataPath"));
+        Assert.True(Directory.Exists(Path.Combine(folder, "Data")));
+        string settings = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile),
+            ".mono/registry/CurrentUser/software/vb and vba program settings/warpengine/warpenginesettings/values.xml");
+        Assert.Contains(HostDir + @"\TS Cache\Data\", File.ReadAllText(settings));
+    }
+
+    [Theory]
+    [InlineData("VendorConfig")]
+    [InlineData("VendorConfigUpdate")]
+    public void SyncJobs_HandEachActiveUserOnce(string job)
+    {
+        using var service = DataService();
+        try
+        {
+            Assert.Equal(new[] { "SyncUsers: ann", "SyncUsers: bob", "True" }, Host(job, "PW"));
+        }
+        finally { service.Kill(); }
+    }
+
+    [Fact]
+    public void PostUpdate_HandsEveryVendorCode()
+    {
+        using var service = DataService();
+        try
+        {
+            Assert.Equal(new[] { "SetAllVendorDefinedCodes: 10 Widget W-1", "SetAllVendorDefinedCodes: 20 Gadget G-2", "True" },
+                Host("PostUpdate", "PW"));
+        }
+        finally { service.Kill(); }
+    }
+}
