@@ -25,8 +25,8 @@ public class JobTests
         return output.Split('\n', StringSplitOptions.RemoveEmptyEntries);
     }
 
-    // Starts the data service's replacement on a file of three users (one inactive) and two vendor codes.
-    static Process DataService()
+    // Runs the host with the data service's replacement started on a file of three users (one inactive) and two vendor codes.
+    static string[] HostWithDataService(params string[] args)
     {
         string data = Path.GetTempFileName();
         File.WriteAllText(data, """
@@ -38,10 +38,18 @@ public class JobTests
               <VendorCode ProductID="20" Description="Gadget" Code="G-2"/>
             </Data>
             """);
-        var service = Mono(Path.Combine(Root, "stubs/ThinDataService/bin/Debug/net48/ThinDataService.exe"),
+        using var service = Mono(Path.Combine(Root, "stubs/ThinDataService/bin/Debug/net48/ThinDataService.exe"),
             "net.tcp://localhost:8523/ThinDataService", data);
-        Assert.StartsWith("ThinDataService listening", service.StandardOutput.ReadLine());
-        return service;
+        try
+        {
+            Assert.StartsWith("ThinDataService listening", service.StandardOutput.ReadLine());
+            return Host(args);
+        }
+        finally
+        {
+            service.Kill();
+            File.Delete(data);
+        }
     }
 
     [Fact]
@@ -76,23 +84,13 @@ public class JobTests
     [InlineData("VendorConfigUpdate")]
     public void SyncJobs_HandEachActiveUserOnce(string job)
     {
-        using var service = DataService();
-        try
-        {
-            Assert.Equal(new[] { "SyncUsers: ann", "SyncUsers: bob", "True" }, Host(job, "PW"));
-        }
-        finally { service.Kill(); }
+        Assert.Equal(new[] { "SyncUsers: ann", "SyncUsers: bob", "True" }, HostWithDataService(job, "PW"));
     }
 
     [Fact]
     public void PostUpdate_HandsEveryVendorCode()
     {
-        using var service = DataService();
-        try
-        {
-            Assert.Equal(new[] { "SetAllVendorDefinedCodes: 10 Widget W-1", "SetAllVendorDefinedCodes: 20 Gadget G-2", "True" },
-                Host("PostUpdate", "PW"));
-        }
-        finally { service.Kill(); }
+        Assert.Equal(new[] { "SetAllVendorDefinedCodes: 10 Widget W-1", "SetAllVendorDefinedCodes: 20 Gadget G-2", "True" },
+            HostWithDataService("PostUpdate", "PW"));
     }
 }
