@@ -153,15 +153,17 @@ namespace WARPHook
             {
                 XElement parent = document;
                 List<UsersView> Users = new List<UsersView>();
+                ThinDataServiceClient proxy = null;
                 try
                 {
-                    ThinDataServiceClient proxy = ChannelBuilder.BuildThinProxy();
+                    proxy = ChannelBuilder.BuildThinProxy();
                     proxy.Open();
                     Users = proxy.GetUsers(true);
                     proxy.Abort();
                 }
                 catch (System.Exception ex)
                 {
+                    if (proxy != null) proxy.Abort();
                     System.Windows.Forms.MessageBox.Show(ex.Message);
                     if (ex.InnerException != null) System.Windows.Forms.MessageBox.Show(ex.InnerException.Message);
                 }
@@ -190,15 +192,17 @@ namespace WARPHook
             public string CreateProductXML()
             {
                 List<TSVendorCodesView> TSVendorsVDC = new List<TSVendorCodesView>();
+                ThinDataServiceClient proxy = null;
                 try
                 {
-                    ThinDataServiceClient proxy = ChannelBuilder.BuildThinProxy();
+                    proxy = ChannelBuilder.BuildThinProxy();
                     proxy.Open();
                     TSVendorsVDC = proxy.GetTSVendorCodes();
                     proxy.Abort();
                 }
                 catch (System.Exception ex)
                 {
+                    if (proxy != null) proxy.Abort();
                     System.Windows.Forms.MessageBox.Show(ex.Message);
                     if (ex.InnerException != null) System.Windows.Forms.MessageBox.Show(ex.InnerException.Message);
                 }
