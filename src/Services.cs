@@ -166,6 +166,7 @@ namespace WARPHook
                     if (proxy != null) proxy.Abort();
                     System.Windows.Forms.MessageBox.Show(ex.Message);
                     if (ex.InnerException != null) System.Windows.Forms.MessageBox.Show(ex.InnerException.Message);
+                    throw;
                 }
                 XElement Element = null;
                 foreach (UsersView User in Users)
@@ -205,6 +206,7 @@ namespace WARPHook
                     if (proxy != null) proxy.Abort();
                     System.Windows.Forms.MessageBox.Show(ex.Message);
                     if (ex.InnerException != null) System.Windows.Forms.MessageBox.Show(ex.InnerException.Message);
+                    throw;
                 }
                 XElement parent = document;
                 int i = 1;

@@ -7,19 +7,26 @@ public class JobTests
     static readonly string Root = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../.."));
     static readonly string HostDir = Path.Combine(Root, "examples/Host/bin/Debug/net48");
 
-    static Process Mono(string exe, params string[] args)
+    static Process Mono(string exe, params string[] args) => Start("mono", args.Prepend(exe));
+
+    static Process Start(string file, IEnumerable<string> args)
     {
-        var start = new ProcessStartInfo("mono") { RedirectStandardOutput = true, WorkingDirectory = HostDir };
-        start.ArgumentList.Add(exe);
+        var start = new ProcessStartInfo(file) { RedirectStandardOutput = true, WorkingDirectory = HostDir };
         foreach (var arg in args) start.ArgumentList.Add(arg);
         start.Environment["MONO_IOMAP"] = "all";
         start.Environment.Remove("DISPLAY");
         return Process.Start(start)!;
     }
 
-    static string[] Host(params string[] args)
+    static string[] Host(params string[] args) => Output(Mono(Path.Combine(HostDir, "Host.exe"), args));
+
+    // Runs the host under Xvfb and presses Return each second, which closes each message box the hook shows.
+    static string[] HostClosingBoxes(params string[] args) => Output(Start("xvfb-run", new[] { "-a", "bash", "-c",
+        "mono Host.exe \"$@\" & while kill -0 $! 2>/dev/null; do sleep 1; xdotool key Return; done", "-" }.Concat(args)));
+
+    static string[] Output(Process process)
     {
-        using var host = Mono(Path.Combine(HostDir, "Host.exe"), args);
+        using var host = process;
         string output = host.StandardOutput.ReadToEnd();
         Assert.True(host.WaitForExit(60000));
         return output.Split('\n', StringSplitOptions.RemoveEmptyEntries);
@@ -85,6 +92,15 @@ public class JobTests
     public void SyncJobs_HandEachActiveUserOnce(string job)
     {
         Assert.Equal(new[] { "SyncUsers: ann", "SyncUsers: bob", "True" }, HostWithDataService(job, "PW"));
+    }
+
+    [Theory]
+    [InlineData("VendorConfig")]
+    [InlineData("VendorConfigUpdate")]
+    [InlineData("PostUpdate")]
+    public void DataJobs_WithTheDataServiceDown_ReportFailure(string job)
+    {
+        Assert.Equal(new[] { "False" }, HostClosingBoxes(job, "PW"));
     }
 
     [Fact]
