@@ -3,7 +3,6 @@ using System.Linq;
 using System.Xml.Linq;
 using System.Collections.Generic;
 using System.ServiceModel;
-using System.ServiceModel.Channels;
 using System.Configuration;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -229,7 +228,7 @@ namespace WARPHook
             {
                 Uri uri = GetThinServiceUrl();
                 TimeSpan realTimeSpan = new TimeSpan(0, 2, 0);
-                NetTcpBinding ws = new NetTcpBinding()
+                NetTcpBinding binding = new NetTcpBinding()
                 {
                     Security = { Mode = SecurityMode.None },
                     TransferMode = TransferMode.Buffered,
@@ -241,13 +240,13 @@ namespace WARPHook
                     TransactionProtocol = TransactionProtocol.OleTransactions,
                     HostNameComparisonMode = HostNameComparisonMode.StrongWildcard,
                     ListenBacklog = 10,
-                    MaxBufferPoolSize = (long)((int)int.MaxValue - 1),
-                    MaxBufferSize = (int)int.MaxValue - 1,
+                    MaxBufferPoolSize = int.MaxValue - 1,
+                    MaxBufferSize = int.MaxValue - 1,
                     MaxConnections = 10,
-                    MaxReceivedMessageSize = (long)((int)int.MaxValue - 1)
+                    MaxReceivedMessageSize = int.MaxValue - 1
                 };
-                Proxies.ThinDataServiceProxy.ThinDataServiceClient client = new ThinDataServiceClient();
-                client.Endpoint.Binding = (Binding)ws;
+                ThinDataServiceClient client = new ThinDataServiceClient();
+                client.Endpoint.Binding = binding;
                 client.Endpoint.Address = new EndpointAddress(uri, client.Endpoint.Address.Identity, client.Endpoint.Address.Headers);
                 return client;
             }
