@@ -109,15 +109,13 @@ namespace WARPHook
 
         private string SyncUsers(string strAdminPW)
         {
-            object retObj;
             string strRet = "";
             string strXml = "";
             try
             {
                 strXml = GetXMLforSyncUsers();
                 WARPExchange.Services ExchObj = new WARPExchange.Services();
-                retObj = ExchObj.SyncUsers(ref strAdminPW, ref strXml);
-                strRet = (string)retObj;
+                strRet = (string)ExchObj.SyncUsers(ref strAdminPW, ref strXml);
             }
             catch (System.Exception ex)
             {
@@ -150,7 +148,6 @@ namespace WARPHook
 
             public string CreateUserXML()
             {
-                XElement parent = document;
                 List<UsersView> Users = new List<UsersView>();
                 ThinDataServiceClient proxy = null;
                 try
@@ -174,7 +171,7 @@ namespace WARPHook
                     Element.Add(new XElement("Name", User.Login));
                     Element.Add(new XElement("Password", User.Password));
 
-                    parent.Add(Element);
+                    document.Add(Element);
                 }
                 return document.ToString();
             }
@@ -207,8 +204,6 @@ namespace WARPHook
                     if (ex.InnerException != null) System.Windows.Forms.MessageBox.Show(ex.InnerException.Message);
                     throw;
                 }
-                XElement parent = document;
-                int i = 1;
                 XElement Element = null;
                 foreach (TSVendorCodesView TSVDC in TSVendorsVDC)
                 {
@@ -216,7 +211,7 @@ namespace WARPHook
                     Element.Add(new XElement("ProductID", TSVDC.ProductID));
                     Element.Add(new XElement("Product", TSVDC.Description));
                     Element.Add(new XElement("VDC", TSVDC.Code));
-                    parent.Add(Element);
+                    document.Add(Element);
                 }
                 return document.ToString();
             }
