@@ -148,7 +148,7 @@ namespace WARPHook
 
             public string CreateUserXML()
             {
-                List<UsersView> Users = new List<UsersView>();
+                List<UsersView> Users;
                 ThinDataServiceClient proxy = null;
                 try
                 {
@@ -188,7 +188,7 @@ namespace WARPHook
             
             public string CreateProductXML()
             {
-                List<TSVendorCodesView> TSVendorsVDC = new List<TSVendorCodesView>();
+                List<TSVendorCodesView> TSVendorsVDC;
                 ThinDataServiceClient proxy = null;
                 try
                 {
